@@ -1,0 +1,7 @@
+public enum AlertType
+{
+    Info = 0,
+    Warning = 1,
+    Error = 2,
+    Success = 3,
+}

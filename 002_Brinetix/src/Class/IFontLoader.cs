@@ -1,0 +1,7 @@
+namespace Brinetix.Class
+{
+    public interface IFontLoader
+    {
+        void LoadFile(string bundleName);
+    }
+}

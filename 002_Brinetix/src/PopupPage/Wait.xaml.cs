@@ -1,0 +1,18 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Rg.Plugins.Popup.Pages;
+using Rg.Plugins.Popup.Extensions;
+
+namespace Brinetix.PopupPage
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class Wait : Rg.Plugins.Popup.Pages.PopupPage
+    {
+        public Wait()
+        {
+            // Loads the XAML, which stops background taps from closing this popup.
+            InitializeComponent();
+        }
+
+    }
+}

@@ -1,7 +1,10 @@
-public enum AlertType
+namespace Brinetix.Class
 {
-    Info = 0,
-    Warning = 1,
-    Error = 2,
-    Success = 3,
+    public enum AlertType
+    {
+        Info = 0,
+        Warning = 1,
+        Error = 2,
+        Success = 3,
+    }
 }

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Brinetix.Class;
 using Brinetix.PopupPage;
 
 namespace Brinetix
@@ -20,7 +21,7 @@ namespace Brinetix
 		protected override void OnAppearing()
 		{
 			base.OnAppearing();
-			App.Instance.PageChange(this);
+			App.Instance.PageChange(this, false);
 		}
 
 		/// <summary>

@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Brinetix.Class;
 using Brinetix.PopupPage;
 
 namespace Brinetix

@@ -196,6 +196,7 @@ namespace Brinetix.Class
                     //Api den gelen kullanıcı verilerini eşledik.
                     foreach (var r in res)
                     {                
+                        modelUser.username = r["username"].Value<string>();
                         modelUser.password = r["password"].Value<string>();
                         modelUser.email = r["email"].Value<string>();
 

@@ -18,6 +18,10 @@ namespace Brinetix.Pages
 	public partial class ForgotPassw : Rg.Plugins.Popup.Pages.PopupPage
 	{
         ApiResponse<ModelUsers> resultUsersModel;
+
+        //Smtp sunucusu (adres, port)
+        public static string SmtpHost = "smtp.gmail.com";
+        public static int SmtpPort = 587;
 		
 		public ForgotPassw ()
 		{
@@ -55,7 +59,7 @@ namespace Brinetix.Pages
                         {
                             //GMAİL SMTP SERVER ÜZERİNDEN MAİL GÖNDERME
                             MailMessage Ileti = new MailMessage();
-                            SmtpClient client = new SmtpClient("smtp.gmail.com");
+                            SmtpClient client = new SmtpClient(SmtpHost);
 
                             Ileti.From = new MailAddress(resultUsersModel.Data.email);
                             Ileti.To.Add(resultUsersModel.Data.email);
@@ -64,8 +68,8 @@ namespace Brinetix.Pages
                             Ileti.Body = "Kullanıcı adın : " + resultUsersModel.Data.username + " Şifren : " +
                                          resultUsersModel.Data.password;
 
-                            client.Port = 587;
-                            client.Host = "smtp.gmail.com";
+                            client.Port = SmtpPort;
+                            client.Host = SmtpHost;
                             client.EnableSsl = true;
 
                             client.UseDefaultCredentials = false;

@@ -19,10 +19,9 @@ namespace Brinetix.Pages
             entName.Text = m.name;
             entSurname.Text = m.surname;
             entPhone.Text = m.phone;
-            // Formatted with the current culture's short date pattern, yet BtnUpdate_OnClicked
-            // reads fixed positions dd.MM.yyyy; the XX.XX.XXXX mask on entBirthday is what keeps
-            // the two aligned.
-            entBirthday.Text = m.birthday.ToString("d");
+            // Formatted as dd.MM.yyyy, the XX.XX.XXXX mask on entBirthday, whose fixed positions
+            // BtnUpdate_OnClicked reads.
+            entBirthday.Text = m.birthday.ToString("dd.MM.yyyy");
             entPassword.Text = m.password;
             entPasswordCheck.Text = m.password;
         }

@@ -33,12 +33,12 @@ namespace Droid
             return text.ToString();
         });
 
-        /// <summary>Sets an entry's text as its renderer does; no text empties it (null).</summary>
+        /// <summary>Sets an entry's text as its renderer does; no text empties it ("").</summary>
         public static void Type(string name, string text) => Phone.Main.Invoke(() =>
         {
             var entry = Visible(Top).OfType<Entry>().FirstOrDefault(e => e.StyleId == name)
                 ?? throw new ArgumentException("no entry named " + name);
-            entry.SetValueFromRenderer(Entry.TextProperty, string.IsNullOrEmpty(text) ? null : text);
+            entry.SetValueFromRenderer(Entry.TextProperty, text ?? string.Empty);
         });
 
         /// <summary>Taps a button, or a view with a tap gesture, by name, text or image file.</summary>

@@ -48,19 +48,32 @@ namespace Brinetix.Tests
             Assert.Equal("5320001122", (string)user["phone"]);
             Assert.Equal(new DateTime(1985, 2, 1), (DateTime)user["birthday"]);
             Assert.Equal(typeof(MainPage), TestPhone.Stack().Last());
+
+            TestPhone.Tap("imgClose");
+            string screen = TestPhone.Tap("imgProfile");
+            Assert.Contains("entry entName: \"Mehmet\"", screen);
+            Assert.Contains("entry entPhone: \"532 000 11 22\"", screen);
+            Assert.Contains("entry entBirthday: \"01.02.1985\"", screen);
         }
 
         [Fact]
-        public void ProfileUpdate_WarnsOnAnEmptiedNameOrDifferentPasswordsAndKeepsTheBackend()
+        public void ProfileUpdate_WarnsOnAnEmptiedNameDifferentPasswordsOrABadBirthdayAndKeepsTheBackend()
         {
             string username = LogInAndOpenProfile();
-            TestPhone.Type("entName", null);
+            TestPhone.Type("entName", "");
             TestPhone.Type("entPasswordCheck", "baska");
+            TestPhone.Type("entBirthday", "0703");
 
             string screen = TestPhone.Tap("Güncelle");
 
             Assert.IsType<CustomAlert>(Screen.Top);
-            Assert.Contains("label: Şifreler aynı olmalı\n  Lütfen isminizi giriniz", screen);
+            Assert.Contains("label: Şifreler aynı olmalı\n  Lütfen isminizi giriniz\n  Lütfen geçerli bir doğum tarihi giriniz (yıl)", screen);
+
+            TestPhone.Tap("imgClose");
+            TestPhone.Type("entBirthday", "32131999");
+            screen = TestPhone.Tap("Güncelle");
+            Assert.Contains("Lütfen geçerli bir doğum tarihi giriniz (gün)\n  Lütfen geçerli bir doğum tarihi giriniz (ay)", screen);
+            Assert.DoesNotContain("(yıl)", screen);
             Assert.Equal("Ali", (string)TestPhone.Backend.Users.Single(u => (string)u["username"] == username)["name"]);
         }
     }

@@ -21,7 +21,8 @@ namespace Brinetix.CustomControl
 
         public CustomImageEntry() : base()
         {
-            TextChanged += (sender, e) => ApplyMask();
+            // An emptied entry (the renderer sets "") keeps a null text, as the pages read an empty field.
+            TextChanged += (sender, e) => { if (Text == string.Empty) Text = null; else ApplyMask(); };
         }
 
         public Color LineColor { get { return (Color)GetValue(LineColorProperty); } set { SetValue(LineColorProperty, value); } }

@@ -83,17 +83,17 @@ namespace Brinetix.Pages
                 string gun = null;
                 string ay = null;
                 string yil = null;
-                if (birthDay != null)
+                if (birthDay != null && birthDay.Length >= 10)
                 {
                     // Fixed offsets follow the XX.XX.XXXX mask: "07.03.1990" gives day "07", month
-                    // "03", year "1990". Text shorter than 10 characters makes Substring throw.
+                    // "03", year "1990". Shorter text leaves all three parts null.
                     gun = birthDay.Substring(0, 2);
                     ay = birthDay.Substring(3, 2);
                     yil = birthDay.Substring(6, 4);
                 }
 
-                // Convert.ToInt32(null) returns 0, so an empty birth date passes the day and month
-                // checks and then fails the year range.
+                // Convert.ToInt32(null) returns 0, so an empty or short birth date passes the day
+                // and month checks and then fails the year range.
                 int gun2 = Convert.ToInt32(gun);
                 int ay2 = Convert.ToInt32(ay);
                 int yil2 = Convert.ToInt32(yil);
@@ -115,10 +115,9 @@ namespace Brinetix.Pages
                 }
                 
 
-                // Built before the warnings are checked, so Convert.ToDateTime runs even on
-                // invalid input and can throw, skipping the popup; the finally block still hides
-                // the wait indicator.
-                var user1 = new ModelUsers
+                // Built only when there are no warnings, so Convert.ToDateTime never sees a date
+                // whose parts failed the checks.
+                var user1 = !string.IsNullOrEmpty(warnings) ? null : new ModelUsers
                 {
                     id = App.Instance.usersModel.id,
                     password = password,
@@ -137,6 +136,12 @@ namespace Brinetix.Pages
                 }
                 else if (await Api.UserUpdate(user1))
                 {
+                    // The app-wide user keeps the new values, so Profile opened again shows them.
+                    App.Instance.usersModel.name = name;
+                    App.Instance.usersModel.surname = surname;
+                    App.Instance.usersModel.phone = phone;
+                    App.Instance.usersModel.password = password;
+                    App.Instance.usersModel.birthday = user1.birthday;
                     App.Instance.ShowPopup(new CustomAlert(AlertType.Success, "Profil başarıyla güncellendi."));
                     App.Instance.GotoMainPage();
                 }

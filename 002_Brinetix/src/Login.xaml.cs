@@ -117,6 +117,11 @@ namespace Brinetix
                         Remember.Username = user;
                         Remember.Password = pass;
                     }
+                    else
+                    {
+                        Remember.Username = null;
+                        Remember.Password = null;
+                    }
                     App.Instance.IsLoggedIn = true;
                     App.Instance.Navigate(new MainPage());
                 }

@@ -65,9 +65,10 @@ namespace Brinetix.Tests
         }
 
         [Fact]
-        public void ForgotPassword_WarnsOnAnEmptyAnInvalidAndAnUnknownMail()
+        public void ForgotPassword_WarnsOnAnEmptyAnInvalidAndAnUnknownMailAndOnAnUnreachableMailServer()
         {
             TestPhone.Start();
+            string username = TestPhone.AddUser();
             TestPhone.Tap("Şifremi Unuttum");
 
             Assert.Contains("label: Lütfen mail adresinizi giriniz.", TestPhone.Tap("Kontrol Et"));
@@ -75,6 +76,10 @@ namespace Brinetix.Tests
             Assert.Contains("label: Lütfen geçerli bir mail adresi giriniz.", Ask("ali@"));
             TestPhone.Tap("imgClose");
             Assert.Contains("label: Bu mail adresine kayıtlı kullanıcı bulunamadı.", Ask("kimse@ornek.com"));
+            TestPhone.Tap("imgClose");
+            ForgotPassw.SmtpHost = "127.0.0.1";
+            ForgotPassw.SmtpPort = TestPhone.FreePort();
+            Assert.Contains("label: Mail gönderilemedi, lütfen tekrar deneyiniz.", Ask(username + "@ornek.com"));
         }
     }
 }

@@ -74,6 +74,11 @@ namespace Brinetix.Tests
             screen = TestPhone.Tap("Güncelle");
             Assert.Contains("Lütfen geçerli bir doğum tarihi giriniz (gün)\n  Lütfen geçerli bir doğum tarihi giriniz (ay)", screen);
             Assert.DoesNotContain("(yıl)", screen);
+            TestPhone.Tap("imgClose");
+            TestPhone.Type("entName", "Ali");
+            TestPhone.Type("entPasswordCheck", username + "-sifre");
+            TestPhone.Type("entBirthday", "31021990");
+            Assert.Contains("label: Lütfen geçerli bir doğum tarihi giriniz\n", TestPhone.Tap("Güncelle"));
             Assert.Equal("Ali", (string)TestPhone.Backend.Users.Single(u => (string)u["username"] == username)["name"]);
         }
     }

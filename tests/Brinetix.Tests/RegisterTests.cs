@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Brinetix.Class;
 using Brinetix.Pages;
@@ -36,7 +37,10 @@ namespace Brinetix.Tests
             StepOne("Ayşe", "Yılmaz", "5559876543", "07031990");
             TestPhone.Tap("btnContinue");
 
-            StepTwo("ayse", "gizli", "gizli", "ayse@ornek.com");
+            // A phone set to a month-first culture still reads the birthday as day-month-year.
+            Phone.Main.Invoke(() => CultureInfo.CurrentCulture = new CultureInfo("en-US"));
+            try { StepTwo("ayse", "gizli", "gizli", "ayse@ornek.com"); }
+            finally { Phone.Main.Invoke(() => CultureInfo.CurrentCulture = new CultureInfo("tr-TR")); }
 
             Assert.Empty(PopupNavigation.Instance.PopupStack);
             var user = TestPhone.Backend.Users.Single(u => (string)u["username"] == "ayse");
@@ -60,6 +64,9 @@ namespace Brinetix.Tests
             TestPhone.Tap("imgClose");
             StepOne("Ali", "Veli", "5551112233", "01-01-1949");
             Assert.Contains("label: Lütfen geçerli bir doğum tarihi giriniz (yıl)", TestPhone.Tap("btnContinue"));
+            TestPhone.Tap("imgClose");
+            TestPhone.Type("entBirthday", "31021990");
+            Assert.Contains("label: Lütfen geçerli bir doğum tarihi giriniz\n", TestPhone.Tap("btnContinue"));
             TestPhone.Tap("imgClose");
             TestPhone.Type("entBirthday", "01012000");
             Assert.Contains("entry entUsername", TestPhone.Tap("btnContinue"));

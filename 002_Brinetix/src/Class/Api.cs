@@ -15,13 +15,13 @@ namespace Brinetix.Class
     // Apinin Bütün işlemleri buana api sınıfından çekip kullanıyoruz.
     //-----------------------------------------------------------------------------------------
     //-----------------------------------------------------------------------------------------
-    //Api 80-port
+    //Api 443-port (https)
     //Client is the primary class used to send HTTP requests and receive HTTP response messages from a resource identified by a URI.
     //-----------------------------------------------------------------------------------------
     public class Api
     {
         //Api url(adres)
-        public static string URL = "http://service.example/api/Default/";
+        public static string URL = "https://service.example/api/Default/";
 
         //Api Client.
         private static readonly HttpClient HttpClientx = new HttpClient();
@@ -93,6 +93,7 @@ namespace Brinetix.Class
             }
             catch
             {
+                App.Instance.ShowPopup(new CustomAlert(AlertType.Error, "Sunucuya bağlanılamadı, lütfen tekrar deneyiniz."));
                 return null;
             }
 

@@ -74,12 +74,18 @@ namespace Brinetix.Pages
 
                             client.UseDefaultCredentials = false;
                             client.Credentials = new NetworkCredential("sender@mail.example", "<SMTP_PASSWORD>");
-                            client.Send(Ileti);
+                            using (client)
+                            using (Ileti)
+                                await client.SendMailAsync(Ileti);
                             App.Instance.ShowPopup(new CustomAlert(AlertType.Warning, "Başarılı ! Şifreniz mail adresinize gönderildi."));
 
 
                         }
                     }
+            }
+            catch (SmtpException)
+            {
+                App.Instance.ShowPopup(new CustomAlert(AlertType.Error, "Mail gönderilemedi, lütfen tekrar deneyiniz."));
             }
             finally
             {

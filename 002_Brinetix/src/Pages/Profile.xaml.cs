@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -113,10 +114,15 @@ namespace Brinetix.Pages
                 {
                     warnings = warnings + "Lütfen geçerli bir doğum tarihi giriniz (yıl)" + Environment.NewLine; ;
                 }
-                
 
-                // Built only when there are no warnings, so Convert.ToDateTime never sees a date
-                // whose parts failed the checks.
+                // Read as day.month.year whatever the device's culture; parts that pass the checks
+                // above but make no date (00.05.1990, 31.02.1990) are warned of here.
+                if (!DateTime.TryParseExact(birthDay, "dd.MM.yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var birthDate) && string.IsNullOrEmpty(warnings))
+                {
+                    warnings = warnings + "Lütfen geçerli bir doğum tarihi giriniz" + Environment.NewLine;
+                }
+
+                // Built only when there are no warnings, the only case in which it is sent.
                 var user1 = !string.IsNullOrEmpty(warnings) ? null : new ModelUsers
                 {
                     id = App.Instance.usersModel.id,
@@ -124,7 +130,7 @@ namespace Brinetix.Pages
                     phone = phone,
                     name = name,
                     surname = surname,
-                    birthday = Convert.ToDateTime(birthDay)
+                    birthday = birthDate
                 };
 
                 if (!string.IsNullOrEmpty(warnings))

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -89,6 +90,8 @@ namespace Brinetix.Pages
                 if (imonth < 0 || imonth > 12) { sWarning += "Lütfen geçerli bir doğum tarihi giriniz (ay)" + Environment.NewLine; }
                 // Only years 1950 to 2015 inclusive are accepted.
                 if (iyear < 1950 || iyear > 2015) { sWarning += "Lütfen geçerli bir doğum tarihi giriniz (yıl)" + Environment.NewLine; }
+                // Parts that pass the checks above but make no date (00-05-1990, 31-02-1990).
+                if (!DateTime.TryParseExact(sbirthday, "dd-MM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out _) && string.IsNullOrEmpty(sWarning)) { sWarning += "Lütfen geçerli bir doğum tarihi giriniz" + Environment.NewLine; }
 
                 //Eğer bir girilişte hata olursa
                 if (!string.IsNullOrEmpty(sWarning))
@@ -163,8 +166,8 @@ namespace Brinetix.Pages
                     reqModel.name = sname;
                     reqModel.surname = ssurname;
                     reqModel.phone = sphone;
-                    // The dd-mm-yyyy text is parsed using the current culture's date rules.
-                    reqModel.birthday = Convert.ToDateTime(sbirthday);
+                    // Step one checked this text; it is read as day-month-year whatever the culture.
+                    reqModel.birthday = DateTime.ParseExact(sbirthday, "dd-MM-yyyy", CultureInfo.InvariantCulture);
                     reqModel.username = susername;
                     reqModel.password = spassword;
                     reqModel.email = semail;

@@ -42,10 +42,10 @@ namespace Brinetix
         {
             base.OnAppearing();
             App.Instance.PageChange(this, false);
-            InıtPage();
+            InitPage();
         }
 
-        private void InıtPage()
+        private void InitPage()
         {
             if (string.IsNullOrEmpty(Remember.Username))
                 return;

@@ -104,7 +104,7 @@ namespace Brinetix
                     return;
                 }
                 
-                var girisControl = await Api.Loginx(new RequestUsersModel
+                var girisControl = await Api.LoginCheck(new RequestUsersModel
                 {
                     username = entUserName.Text,
                     password = entPassword.Text

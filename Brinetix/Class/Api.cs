@@ -24,14 +24,14 @@ namespace Brinetix.Class
         public static string URL = "https://service.example/api/Default/";
 
         //Api Client.
-        private static readonly HttpClient HttpClientx = new HttpClient();
+        private static readonly HttpClient Client = new HttpClient();
         
         //Query Metod
         //Bu metoda gönderilen veriler apiye iletilir.
         //Apinin döndürdüğü cevap döner, hata varsa null döner.
-        //_uri = Seçilen Api metodu.
-        //_json = Request
-        private static async Task<JObject> ApiQueryX(string _uri, string json)
+        //uri = Seçilen Api metodu.
+        //json = Request
+        private static async Task<JObject> ApiQuery(string uri, string json)
         {
             JObject response = new JObject();
 
@@ -43,7 +43,7 @@ namespace Brinetix.Class
                     return null;
                 }
 
-                var url = new Uri(URL + _uri);
+                var url = new Uri(URL + uri);
 
 
                 StringContent httpContent = null;
@@ -52,7 +52,7 @@ namespace Brinetix.Class
                     httpContent = new StringContent(json, Encoding.UTF8, "application/json");
                 }
 
-                var postResponse = await HttpClientx.PostAsync(url, httpContent);
+                var postResponse = await Client.PostAsync(url, httpContent);
                 if (postResponse.IsSuccessStatusCode)
                 {
                     //Veri akışını okumak için get (API BAŞARILI CEVAP DÖNERSE)
@@ -100,7 +100,7 @@ namespace Brinetix.Class
         }
 
         //Kullanıcı Giriş kontrolü yapılır.
-        public static async Task<bool> Loginx(RequestUsersModel req) //(2)
+        public static async Task<bool> LoginCheck(RequestUsersModel req) //(2)
         {
            
 
@@ -114,7 +114,7 @@ namespace Brinetix.Class
             {
                 var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });//(3)
 
-                var jRes = await ApiQueryX("LoginCheck", requestJson);//(4)
+                var jRes = await ApiQuery("LoginCheck", requestJson);//(4)
 
                 if (jRes != null)
                 {
@@ -159,7 +159,7 @@ namespace Brinetix.Class
             {
                 var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });//(3)
 
-                var jRes = await ApiQueryX("RegisterControl", requestJson);//(4)
+                var jRes = await ApiQuery("RegisterControl", requestJson);//(4)
 
                 if (jRes != null)
                 {
@@ -183,7 +183,7 @@ namespace Brinetix.Class
             {
                 var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });//(3)
 
-                var jRes = await ApiQueryX("ForgotPass", requestJson);//(4)
+                var jRes = await ApiQuery("ForgotPass", requestJson);//(4)
 
                 if (jRes != null)
                 {
@@ -223,7 +223,7 @@ namespace Brinetix.Class
             {
                 var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });//(3)
 
-                var jRes = await ApiQueryX("userAdd", requestJson);//(4)
+                var jRes = await ApiQuery("userAdd", requestJson);//(4)
 
                 if (jRes != null)
                 {
@@ -244,7 +244,7 @@ namespace Brinetix.Class
             {
                 var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });//(3)
 
-                var jRes = await ApiQueryX("UserUpdate", requestJson);//(4)
+                var jRes = await ApiQuery("UserUpdate", requestJson);//(4)
 
                 if (jRes != null)
                 {

@@ -100,7 +100,7 @@ namespace Brinetix.Class
         }
 
         //Kullanıcı Giriş kontrolü yapılır.
-        public static async Task<bool> LoginCheck(RequestUsersModel req) //(2)
+        public static async Task<bool> LoginCheck(RequestUsersModel req)
         {
            
 
@@ -112,15 +112,13 @@ namespace Brinetix.Class
 
             try
             {
-                var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });//(3)
+                var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });
 
-                var jRes = await ApiQuery("LoginCheck", requestJson);//(4)
+                var jRes = await ApiQuery("LoginCheck", requestJson);
 
                 if (jRes != null)
                 {
                     var res = jRes["Result"];
-                   
-                    var err = jRes["Error"];
 
                     //Api den gelen sonuc bilgisini ApiResponse.Success değişkenine aktarıyoruz.
                     ApiResponse.Success = jRes["Success"].Value<bool>();
@@ -140,39 +138,39 @@ namespace Brinetix.Class
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
   
 
             }
 
-            App.Instance.usersModel = modelUser; //(5)
+            App.Instance.usersModel = modelUser;
 
-            return ApiResponse.Success; //(6)
+            return ApiResponse.Success;
         }
 
-        public static async Task<bool> RegisterControl(ModelUsers req) //(2)
+        public static async Task<bool> RegisterControl(ModelUsers req)
         {
             ApiResponse<ModelUsers> ApiResponse = new ApiResponse<ModelUsers>();
 
             try
             {
-                var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });//(3)
+                var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });
 
-                var jRes = await ApiQuery("RegisterControl", requestJson);//(4)
+                var jRes = await ApiQuery("RegisterControl", requestJson);
 
                 if (jRes != null)
                 {
                       ApiResponse.Success = jRes["Success"].Value<bool>();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
-            return ApiResponse.Success; //(6)
+            return ApiResponse.Success;
         }
 
-        public static async Task<ApiResponse<ModelUsers>> ForgotPass(ModelUsers req) //(2)
+        public static async Task<ApiResponse<ModelUsers>> ForgotPass(ModelUsers req)
         {
             ApiResponse<ModelUsers> ApiResponse = new ApiResponse<ModelUsers>();
 
@@ -181,15 +179,13 @@ namespace Brinetix.Class
 
             try
             {
-                var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });//(3)
+                var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });
 
-                var jRes = await ApiQuery("ForgotPass", requestJson);//(4)
+                var jRes = await ApiQuery("ForgotPass", requestJson);
 
                 if (jRes != null)
                 {
                     var res = jRes["Result"];
-
-                    var err = jRes["Error"];
 
                     //Api den gelen sonuc bilgisini ApiResponse.Success değişkenine aktarıyoruz.
                     ApiResponse.Success = jRes["Success"].Value<bool>();
@@ -205,46 +201,46 @@ namespace Brinetix.Class
                     ApiResponse.Data = modelUser;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
 
 
             }
 
-            return ApiResponse; //(6)
+            return ApiResponse;
         }
 
 
-        public static async Task<bool> userAdd(ModelUsers req) //(2)
+        public static async Task<bool> userAdd(ModelUsers req)
         {
             ApiResponse<ModelUsers> ApiResponse = new ApiResponse<ModelUsers>();
 
             try
             {
-                var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });//(3)
+                var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });
 
-                var jRes = await ApiQuery("userAdd", requestJson);//(4)
+                var jRes = await ApiQuery("userAdd", requestJson);
 
                 if (jRes != null)
                 {
                     ApiResponse.Success = jRes["Success"].Value<bool>();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
-            return ApiResponse.Success; //(6)
+            return ApiResponse.Success;
         }
 
-        public static async Task<bool> UserUpdate(ModelUsers req) //(2)
+        public static async Task<bool> UserUpdate(ModelUsers req)
         {
             ApiResponse<ModelUsers> ApiResponse = new ApiResponse<ModelUsers>();
 
             try
             {
-                var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });//(3)
+                var requestJson = await Task.Run(() => { return JsonConvert.SerializeObject(req); });
 
-                var jRes = await ApiQuery("UserUpdate", requestJson);//(4)
+                var jRes = await ApiQuery("UserUpdate", requestJson);
 
                 if (jRes != null)
                 {
@@ -252,11 +248,11 @@ namespace Brinetix.Class
                     ApiResponse.Success = jRes["Success"].Value<bool>();
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
 
-            return ApiResponse.Success; //(6)
+            return ApiResponse.Success;
         }
 
     }

@@ -133,8 +133,6 @@ namespace Brinetix
                     // The root page is never popped.
                     if (BaseNavigation.NavigationStack.Count > 1)
                     {
-                        Page p = BaseNavigation.NavigationStack[BaseNavigation.NavigationStack.Count - 1];
-
                         await RotateImage(ToolBarBackButton);
                         await BaseNavigation.PopAsync(false);
                     }

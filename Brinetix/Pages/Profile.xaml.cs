@@ -58,27 +58,27 @@ namespace Brinetix.Pages
                 
                 if (password != passwordCheck)
                 {
-                    warnings = warnings + "Şifreler aynı olmalı" + Environment.NewLine; ;
+                    warnings = warnings + "Şifreler aynı olmalı" + Environment.NewLine;
                 }
 
                 if (name == null)
                 {
-                    warnings = warnings + "Lütfen isminizi giriniz" + Environment.NewLine; ;
+                    warnings = warnings + "Lütfen isminizi giriniz" + Environment.NewLine;
                 }
 
                 if (surname == null)
                 {
-                    warnings = warnings + "Lütfen soyisminizi giriniz" + Environment.NewLine; ;
+                    warnings = warnings + "Lütfen soyisminizi giriniz" + Environment.NewLine;
                 }
 
                 if (phone == null)
                 {
-                    warnings = warnings + "Lütfen telefon numaranızı giriniz" + Environment.NewLine; ;
+                    warnings = warnings + "Lütfen telefon numaranızı giriniz" + Environment.NewLine;
                 }
 
                 if (birthDay == null)
                 {
-                    warnings = warnings + "Lütfen doğum tarihini giriniz" + Environment.NewLine; ;
+                    warnings = warnings + "Lütfen doğum tarihini giriniz" + Environment.NewLine;
                 }
 
                 string gun = null;
@@ -101,18 +101,18 @@ namespace Brinetix.Pages
 
                 if (gun2 < 0 || gun2 > 31)
                 {
-                    warnings = warnings + "Lütfen geçerli bir doğum tarihi giriniz (gün)" + Environment.NewLine; ;
+                    warnings = warnings + "Lütfen geçerli bir doğum tarihi giriniz (gün)" + Environment.NewLine;
                 }
 
                 if (ay2 < 0 || ay2 > 12)
                 {
-                    warnings = warnings + "Lütfen geçerli bir doğum tarihi giriniz (ay)" + Environment.NewLine; ;
+                    warnings = warnings + "Lütfen geçerli bir doğum tarihi giriniz (ay)" + Environment.NewLine;
                 }
 
                 // Accepted years run 1950 through 2015 inclusive.
                 if (yil2 < 1950 || yil2 > 2015)
                 {
-                    warnings = warnings + "Lütfen geçerli bir doğum tarihi giriniz (yıl)" + Environment.NewLine; ;
+                    warnings = warnings + "Lütfen geçerli bir doğum tarihi giriniz (yıl)" + Environment.NewLine;
                 }
 
                 // Read as day.month.year whatever the device's culture; parts that pass the checks

@@ -52,6 +52,8 @@ namespace Brinetix
 
             entUserName.Text = Remember.Username;
             entPassword.Text = Remember.Password;
+            imgRemember.Source = "checkbox_on.png";
+            _remember = true;
         }
 
         private void Register_OnTapped(object sender, EventArgs e)

@@ -78,6 +78,11 @@ namespace Brinetix.Tests
             string screen = Screen.Render();
             Assert.Contains("entry entUserName: \"" + username + "\"", screen);
             Assert.Contains("entry entPassword: \"" + username + "-sifre\"", screen);
+            Assert.Contains("image imgRemember: checkbox_on.png", screen);
+            TestPhone.Tap("Giriş Yap");
+
+            TestPhone.Start(keepRemembered: true);
+            Assert.Contains("entry entUserName: \"" + username + "\"", Screen.Render());
         }
 
         [Fact]

@@ -93,11 +93,12 @@ namespace Brinetix.Pages
                     yil = birthDay.Substring(6, 4);
                 }
 
-                // Convert.ToInt32(null) returns 0, so an empty or short birth date passes the day
-                // and month checks and then fails the year range.
-                int gun2 = Convert.ToInt32(gun);
-                int ay2 = Convert.ToInt32(ay);
-                int yil2 = Convert.ToInt32(yil);
+                // A missing or non-numeric part (a date typed as "07-03-1990") is read as 0 and warned
+                // of; an empty or short birth date passes the day and month checks and then fails the
+                // year range.
+                int.TryParse(gun, out int gun2);
+                int.TryParse(ay, out int ay2);
+                int.TryParse(yil, out int yil2);
 
                 if (gun2 < 0 || gun2 > 31)
                 {

@@ -59,7 +59,7 @@ namespace Brinetix.Pages
                 ssurname = entSurname.Text;
                 // Strips the spaces the mask XXX XXX XX XX inserts, so "555 123 45 67" is sent as
                 // "5551234567".
-                if (entPhone.Text != null) { sphone = entPhone.Text.Replace(" ", string.Empty); }
+                sphone = entPhone.Text?.Replace(" ", string.Empty);
                 sbirthday = entBirthday.Text;
 
                 // Kontroller
@@ -81,11 +81,11 @@ namespace Brinetix.Pages
                     syear = sbirthday.Substring(6, 4);
                 }
 
-                // Convert.ToInt32(null) returns 0, so a short or empty date passes the day and
-                // month checks but always fails the year check.
-                int iday = Convert.ToInt32(sday);
-                int imonth = Convert.ToInt32(smonth);
-                int iyear = Convert.ToInt32(syear);
+                // A missing or non-numeric part (a date typed as "07.03.1990") is read as 0 and warned
+                // of; a short or empty date passes the day and month checks but always fails the year check.
+                int.TryParse(sday, out int iday);
+                int.TryParse(smonth, out int imonth);
+                int.TryParse(syear, out int iyear);
                 if (iday < 0 || iday > 31) { sWarning += "Lütfen geçerli bir doğum tarihi giriniz (gün)" + Environment.NewLine; }
                 if (imonth < 0 || imonth > 12) { sWarning += "Lütfen geçerli bir doğum tarihi giriniz (ay)" + Environment.NewLine; }
                 // Only years 1950 to 2015 inclusive are accepted.

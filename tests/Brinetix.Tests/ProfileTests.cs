@@ -75,6 +75,9 @@ namespace Brinetix.Tests
             Assert.Contains("Lütfen geçerli bir doğum tarihi giriniz (gün)\n  Lütfen geçerli bir doğum tarihi giriniz (ay)", screen);
             Assert.DoesNotContain("(yıl)", screen);
             TestPhone.Tap("imgClose");
+            TestPhone.Type("entBirthday", "07-03-1990");
+            Assert.Contains("Lütfen geçerli bir doğum tarihi giriniz (yıl)", TestPhone.Tap("Güncelle"));
+            TestPhone.Tap("imgClose");
             TestPhone.Type("entName", "Ali");
             TestPhone.Type("entPasswordCheck", username + "-sifre");
             TestPhone.Type("entBirthday", "31021990");

@@ -65,6 +65,12 @@ namespace Brinetix.Tests
             StepOne("Ali", "Veli", "5551112233", "01-01-1949");
             Assert.Contains("label: Lütfen geçerli bir doğum tarihi giriniz (yıl)", TestPhone.Tap("btnContinue"));
             TestPhone.Tap("imgClose");
+            // An emptied phone is warned of again, and a date typed with dots warned of, not a crash.
+            TestPhone.Type("entPhone", "");
+            TestPhone.Type("entBirthday", "07.03.1990");
+            Assert.Contains("label: Lütfen telefon numaranızı giriniz\n  Lütfen geçerli bir doğum tarihi giriniz (yıl)", TestPhone.Tap("btnContinue"));
+            TestPhone.Tap("imgClose");
+            TestPhone.Type("entPhone", "5551112233");
             TestPhone.Type("entBirthday", "31021990");
             Assert.Contains("label: Lütfen geçerli bir doğum tarihi giriniz\n", TestPhone.Tap("btnContinue"));
             TestPhone.Tap("imgClose");

@@ -173,8 +173,7 @@ namespace Brinetix.Pages
                     reqModel.email = semail;
                     // A true result means the username or e-mail is already registered, so no
                     // account is created.
-                    bool vret = await Api.RegisterControl(reqModel);
-                    if (vret)
+                    if (await Api.RegisterControl(reqModel))
                     {
                         App.Instance.ShowPopup(new CustomAlert(Class.AlertType.Warning, "Bu kullanıcı adı veya e mail ile daha önce kayıt yapılmış"));
                     }

@@ -124,7 +124,7 @@ namespace Brinetix.Pages
                 }
 
                 // Built only when there are no warnings, the only case in which it is sent.
-                var user1 = !string.IsNullOrEmpty(warnings) ? null : new ModelUsers
+                var updatedUser = !string.IsNullOrEmpty(warnings) ? null : new ModelUsers
                 {
                     id = App.Instance.usersModel.id,
                     password = password,
@@ -141,14 +141,14 @@ namespace Brinetix.Pages
                     warnings = warnings.Substring(0, warnings.Length - 1);
                     App.Instance.ShowPopup(new CustomAlert(AlertType.Warning, warnings));
                 }
-                else if (await Api.UserUpdate(user1))
+                else if (await Api.UserUpdate(updatedUser))
                 {
                     // The app-wide user keeps the new values, so Profile opened again shows them.
                     App.Instance.usersModel.name = name;
                     App.Instance.usersModel.surname = surname;
                     App.Instance.usersModel.phone = phone;
                     App.Instance.usersModel.password = password;
-                    App.Instance.usersModel.birthday = user1.birthday;
+                    App.Instance.usersModel.birthday = updatedUser.birthday;
                     App.Instance.ShowPopup(new CustomAlert(AlertType.Success, "Profil başarıyla güncellendi."));
                     App.Instance.GotoMainPage();
                 }
